@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BossBrick : MonoBehaviour {
+	void Start () {
+		Boss.brickAmount++;
+	}
+
+	void OnDestroy(){
+		Boss.brickAmount--;
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class BrickWorldParticles : MonoBehaviour {
+
+    public Transform x;
+
+    void Update() {
+        transform.position = new Vector3(x.position.x, 0 , 15);
+    }
+}
