@@ -1,0 +1,5 @@
+public interface IAbility {
+	void Activate();
+	void SuperActivate();
+	bool Shoot();
+}

@@ -1,0 +1,5 @@
+public interface ISwitch {
+	void SwitchPressed();
+	void SwitchDone();
+	void SwitchWarning();
+}

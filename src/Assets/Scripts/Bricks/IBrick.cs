@@ -1,0 +1,3 @@
+public interface IBrick {
+	void Collide(Ball b, int special);
+}

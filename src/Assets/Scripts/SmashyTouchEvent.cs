@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SmashyTouchEvent : MonoBehaviour {
+	public static bool loaded;
+}

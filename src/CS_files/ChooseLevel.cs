@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChooseLevel : MonoBehaviour {
+
+	public static int StarsForBonus;
+}
