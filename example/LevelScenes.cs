@@ -18,6 +18,8 @@ public static partial class Scenes {
 				Host.RegisterScene("Level_" + w + "_" + l, () => Level(W, L));
 			}
 		Host.RegisterScene("level_3_31", () => Level(3, 31));
+		GameObject ix = Resources.Load("SmashyMeshes/Ixmenia") as GameObject;
+		if (ix && !ix.GetComponent<WinSound>()) ix.AddComponent<WinSound>().sounds = Clips(3);
 	}
 
 	static GameObject O(string n, GameObject p = null, float x = 0, float y = 0, string tag = null) {
@@ -185,6 +187,7 @@ public static partial class Scenes {
 		e.heart = Swap(e.heart, Host.Prefab("Heart"));
 		Mesh3D(O("Mesh", e.heart)).AddComponent<Animation>();
 		e.canvas.name = "Hearts";
+		e.heartbroken.transform.SetParent(e.sellingout.transform, false);
 		e.sellingout.SetActive(false);
 		e.infiniteheart.SetActive(false);
 		e.protip.gameObject.AddComponent<Animator>();

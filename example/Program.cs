@@ -10,6 +10,6 @@ static class Program {
 		Host.LoadScene(args.Length > 0 ? args[0] : "title");
 		Host.Run(args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 8f);
 		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
-			if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text)) Console.WriteLine(t.text);
+			if (t.enabled && t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text)) Console.WriteLine(t.text);
 	}
 }

@@ -106,7 +106,9 @@ public static partial class Scenes {
 		if (Music.instance != null) return Music.instance.source;
 		GameObject m = Obj("Music");
 		m.AddComponent<Music>();
-		return m.AddComponent<AudioSource>();
+		AudioSource a = m.AddComponent<AudioSource>();
+		a.clip = new AudioClip();
+		return a;
 	}
 
 	static void Title() {
@@ -165,8 +167,8 @@ public static partial class Scenes {
 		GameObject panel = Obj("Panel", so.transform);
 		panel.SetActive(false);
 		Settings s = Add<Settings>(so);
-		Btn("Gear", ui, () => s.toggleSettings(true));
-		Btn("Trophy", ui, () => s.toggleAchievements(true));
+		s.gear = Btn("Gear", ui, () => s.toggleSettings(true)).transform;
+		s.trophy = Btn("Trophy", ui, () => s.toggleAchievements(true)).transform;
 		s.okbutton = cw.button;
 		s.graphics = Tog("Graphics", panel.transform, s.toggleGraphics);
 		s.sfx = Tog("SFX", panel.transform, s.toggleSFX);

@@ -21,7 +21,12 @@ public abstract class GameTest : IDisposable {
 		EndLevelUI.tries = 0;
 		GUIManager.newSmashy = 0;
 		ChooseWorld.unlock = 0;
+		ChooseWorld.able = AudioManager.settingenabled = AudioManager.comboenabled = true;
+		LevelStyle.simple = false;
 		SoomlaStore.paid = false;
+		SoomlaStore.asked.Clear();
+		EndLevelUI.timeOfLastAd = -1000000;
+		EndLevelUI.showed_the_ad = EndLevelUI.watched_the_ad = ChooseSmashy.locked = ChooseSmashy.recentdeath = false;
 	}
 
 	public virtual void Dispose() { Assert.Empty(Host.errors); }

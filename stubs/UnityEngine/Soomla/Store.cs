@@ -1,5 +1,5 @@
 // Stand-in for the Soomla store (Soomla.Store, in-app billing): no catalogue, and it answers unpaid:
-// a purchase completes only when a test has set SoomlaStore.paid; a restore finishes with nothing restored.
+// a purchase completes only when a test has set SoomlaStore.paid; a restore finishes on the next frame with nothing restored.
 using System;
 using System.Collections.Generic;
 
@@ -43,7 +43,16 @@ namespace Soomla.Store
 
 		public static void RestoreTransactions()
 		{
-			if (StoreEvents.OnRestoreTransactionsFinished != null) StoreEvents.OnRestoreTransactionsFinished(true);
+			new UnityEngine.GameObject("SoomlaStore").AddComponent<Restore>();
+		}
+
+		class Restore : UnityEngine.MonoBehaviour
+		{
+			void Start()
+			{
+				if (StoreEvents.OnRestoreTransactionsFinished != null) StoreEvents.OnRestoreTransactionsFinished(true);
+				Destroy(gameObject);
+			}
 		}
 	}
 

@@ -30,7 +30,7 @@ public class GameplayManager : MonoBehaviour {
 
 	void Awake() {
 		instance = this;
-		rand = new System.Random();
+		rand = new System.Random(Random.Range(0, int.MaxValue));
 	}
 
 	void Start() {

@@ -28,6 +28,7 @@ public class LevelManager : MonoBehaviour {
 
 	public void win() {
 		end = true;
+		active = false;
 		GUIManager.instance.fadeOutAndDie();
 		AudioManager.instance.playSound(17);
 		Invoke("showEnd", 1f);
