@@ -221,7 +221,6 @@ public static partial class Scenes {
 			box.SetActive(false);
 		}
 		PS("Particles", e.treasure);
-		e.treasure.SetActive(false);
 		e.smash3 = new[] { "SMASHTASTIC!", "BRICKTACULAR!" };
 		e.smash2 = new[] { "GREAT SMASH!" };
 		e.smash1 = new[] { "SMASHED!" };

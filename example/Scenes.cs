@@ -9,7 +9,7 @@ public static partial class Scenes {
 	static readonly string[] WorldNames = { "SMASHY HILLS", "FROSTY PEAKS", "LAVA LAND", "PYRAMIDS", "SPACE" };
 
 	public static void RegisterAll() {
-		foreach (string s in GameManager.smashies) Host.RegisterResource("SmashyMeshes/" + s, Mesh3D(Host.Prefab(s)));
+		foreach (string s in GameManager.smashies) Host.RegisterResource("SmashyMeshes/" + s, Mesh3D(Host.Prefab(s)).AddComponent<Animation>().gameObject);
 		for (int i = 1; i <= 5; i++) Host.RegisterResource("Planets/" + i, Mesh3D(Host.Prefab("Planet" + i)));
 		Host.RegisterScene("title", Title);
 		Host.RegisterScene("worlds", Worlds);

@@ -11,7 +11,7 @@ public abstract class GameTest : IDisposable {
 	static GameTest() { Scenes.RegisterAll(); Host.echo = false; }
 
 	protected GameTest() {
-		string dir = Path.Combine(Path.GetTempPath(), "smashy-tests");
+		string dir = Path.Combine(Path.GetTempPath(), "smashy-tests-" + Environment.ProcessId);
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 		Application.persistentDataPath = dir;
 		Host.Reset();
@@ -25,6 +25,8 @@ public abstract class GameTest : IDisposable {
 		LevelStyle.simple = false;
 		SoomlaStore.paid = false;
 		SoomlaStore.asked.Clear();
+		StoreEvents.OnItemPurchased = null;
+		StoreEvents.OnRestoreTransactionsFinished = null;
 		EndLevelUI.timeOfLastAd = -1000000;
 		EndLevelUI.showed_the_ad = EndLevelUI.watched_the_ad = ChooseSmashy.locked = ChooseSmashy.recentdeath = false;
 	}

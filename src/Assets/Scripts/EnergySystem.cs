@@ -46,7 +46,7 @@ public class EnergySystem : MonoBehaviour {
 		}
 		Invoke("pro", .25f);
 
-		if(GameManager.currentSmashy == 0 && GameManager.FLAGS[0] == false || GameManager.trialSmashy == GameManager.currentSmashy){
+		if(GameManager.currentSmashy == 0 && GameManager.FLAGS[0] == false || GameManager.trialSmashy != 0 && GameManager.trialSmashy == GameManager.currentSmashy){
 			//trial run: no hearts are used
 		} else if (
 			GameManager.currentSmashy == 0 ||			//ixmenia has infinite energy

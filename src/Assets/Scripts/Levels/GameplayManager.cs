@@ -30,7 +30,7 @@ public class GameplayManager : MonoBehaviour {
 
 	void Awake() {
 		instance = this;
-		rand = new System.Random(Random.Range(0, int.MaxValue));
+		rand = new System.Random(Random.seed);
 	}
 
 	void Start() {
