@@ -18,8 +18,6 @@ public static partial class Scenes {
 				Host.RegisterScene("Level_" + w + "_" + l, () => Level(W, L));
 			}
 		Host.RegisterScene("level_3_31", () => Level(3, 31));
-		GameObject ix = Resources.Load("SmashyMeshes/Ixmenia") as GameObject;
-		if (ix && !ix.GetComponent<WinSound>()) ix.AddComponent<WinSound>().sounds = Clips(3);
 	}
 
 	static GameObject O(string n, GameObject p = null, float x = 0, float y = 0, string tag = null) {

@@ -10,6 +10,7 @@ public static partial class Scenes {
 
 	public static void RegisterAll() {
 		foreach (string s in GameManager.smashies) Host.RegisterResource("SmashyMeshes/" + s, Mesh3D(Host.Prefab(s)).AddComponent<Animation>().gameObject);
+		((GameObject)Resources.Load("SmashyMeshes/Ixmenia")).AddComponent<WinSound>().sounds = Clips(3);
 		for (int i = 1; i <= 5; i++) Host.RegisterResource("Planets/" + i, Mesh3D(Host.Prefab("Planet" + i)));
 		Host.RegisterScene("title", Title);
 		Host.RegisterScene("worlds", Worlds);

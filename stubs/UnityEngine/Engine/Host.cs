@@ -25,7 +25,7 @@ namespace UnityEngine {
 		internal static string pendingLoad;
 		internal static bool holding;
 		internal static int cloning, frame;
-		internal static double time, unscaled;
+		internal static double time;
 		internal class Inv { public MonoBehaviour o; public string m; public double due; public float rate; public bool gone; }
 
 		static bool Eq(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
@@ -54,11 +54,10 @@ namespace UnityEngine {
 
 		static void Frame() {
 			frame++;
-			Time.deltaTime = fixedDeltaTime * Time.timeScale; time += Time.deltaTime; unscaled += fixedDeltaTime;
+			Time.deltaTime = fixedDeltaTime * Time.timeScale; time += Time.deltaTime;
 			Input.NextFrame();
 			foreach (var m in scripts.ToArray()) if (!m.started && Runs(m)) { m.started = true; Call(m, "Start"); }
 			Each("Update");
-			Each("FixedUpdate");
 			foreach (var b in bodies.ToArray()) if (!b.dead && b.gameObject.activeInHierarchy && !b.gameObject.IsTemplate) b.Move(Time.deltaTime);
 			foreach (var i in invokes.ToArray()) {
 				if (i.gone) continue;
@@ -92,7 +91,7 @@ namespace UnityEngine {
 			foreach (var g in objects.ToArray()) if (!g.dead && g.transform.p is null && !g.template) Kill(g, false);
 			Prune();
 			invokes.Clear(); cos.Clear(); doomed.Clear(); pendingLoad = null; Input.Clear();
-			time = unscaled = 0; frame = 0; Time.timeScale = 1; Time.deltaTime = fixedDeltaTime;
+			time = 0; frame = 0; Time.timeScale = 1; Time.deltaTime = fixedDeltaTime;
 			scene = null; loaded.Clear(); urls.Clear(); log.Clear(); errors.Clear(); quit = false;
 			Application.loadedLevel = 0; Application.loadedLevelName = null; Random.seed = 12345;
 		}
