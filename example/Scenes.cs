@@ -14,7 +14,7 @@ public static partial class Scenes {
 		for (int i = 1; i <= 5; i++) Host.RegisterResource("Planets/" + i, Mesh3D(Host.Prefab("Planet" + i)));
 		Host.RegisterScene("title", Title);
 		Host.RegisterScene("worlds", Worlds);
-		Host.RegisterScene("menu", () => { Persistent(); Cam(); });
+		Host.RegisterScene("menu", Menu);
 		Host.RegisterScene("pachinko", Pachinko);
 		Host.RegisterScene("credits", CreditsScene);
 		Host.RegisterScene("cutscene2", Cutscene);
@@ -163,6 +163,7 @@ public static partial class Scenes {
 		cw.music = Clips(5);
 		cw.audioManager = AudioMgr(Host.Prefab("AudioManager"));
 		cw.bgparticle.SetActive(false);
+		cw.greyout.color = Color.grey;
 
 		GameObject so = Obj("Settings", ui);
 		GameObject panel = Obj("Panel", so.transform);
@@ -188,6 +189,20 @@ public static partial class Scenes {
 		Btn("Close", s.achievements.transform, () => s.toggleAchievements(false));
 		s.achievementNode = Host.Prefab("AchievementNode");
 		Add<AchievementNode>(s.achievementNode);
+	}
+
+	// The level select: a button per level of the current world, the boss once 3-30 is beaten, and Back.
+	static void Menu() {
+		Persistent();
+		Cam();
+		Transform ui = Obj("Canvas").transform;
+		int w = GameManager.currentworld;
+		for (int l = 1; l <= 30; l++) {
+			int L = l;
+			Txt("Text", Btn("Level" + l, ui, () => { if (GameManager.unlockedlevels[w, L - 1]) Application.LoadLevel("Level_" + (w + 1) + "_" + L); }).transform, "" + l);
+		}
+		if (w == 2 && GameManager.highscores[2, 29] > 0) Txt("Text", Btn("Boss", ui, () => Application.LoadLevel("level_3_31")).transform, "BOSS");
+		Btn("Back", ui, () => Application.LoadLevel("worlds"));
 	}
 
 	static void Pachinko() {

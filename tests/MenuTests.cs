@@ -59,6 +59,20 @@ public class MenuTests : GameTest {
 		Assert.Equal("menu", Host.scene);
 	}
 
+	// Job 2: the level select behind Enter
+	[Fact]
+	public void EnterLeadsToTheLevelSelectWhereOnlyOpenLevelsLoad() {
+		Load("worlds", 1);
+		Find<ChooseWorld>().pressButton();
+		Host.Run(1.1f);
+		Assert.Equal("menu", Host.scene);
+		foreach (string level in new[] { "Level2", "Level1" }) {
+			GameObject.Find(level).GetComponent<Button>().onClick.Invoke();
+			Host.Step();
+		}
+		Assert.Equal(new[] { "worlds", "menu", "Level_1_1" }, Host.loaded);
+	}
+
 	// Job 3
 	[Fact]
 	public void SettingsTogglesChangeTheGameAndAreSavedOnClose() {
