@@ -175,7 +175,7 @@ public static partial class Scenes {
 		GameObject g = Host.Prefab(n);
 		Add<TutorialWindow>(g);
 		Btn("Close", g.transform, () => Obj_.FindObjectOfType<TutorialWindow>().close());
-		Btn("Try", g.transform, () => Obj_.FindObjectOfType<TutorialWindow>().trySmashy());
+		if (n == "TrySmashyWindow") Btn("Try", g.transform, () => Obj_.FindObjectOfType<TutorialWindow>().trySmashy());
 		return g;
 	}
 

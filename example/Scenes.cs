@@ -9,8 +9,13 @@ public static partial class Scenes {
 	static readonly string[] WorldNames = { "SMASHY HILLS", "FROSTY PEAKS", "LAVA LAND", "PYRAMIDS", "SPACE" };
 
 	public static void RegisterAll() {
-		foreach (string s in GameManager.smashies) Host.RegisterResource("SmashyMeshes/" + s, Mesh3D(Host.Prefab(s)).AddComponent<Animation>().gameObject);
-		((GameObject)Resources.Load("SmashyMeshes/Ixmenia")).AddComponent<WinSound>().sounds = Clips(3);
+		foreach (string s in GameManager.smashies)
+			foreach (string f in new[] { "SmashyMeshes/", "SmashySkins/" }) {
+				GameObject g = Mesh3D(Host.Prefab(s));
+				g.AddComponent<Animation>();
+				if (s == "Ixmenia") g.AddComponent<WinSound>().sounds = Clips(3);
+				Host.RegisterResource(f + s, g);
+			}
 		for (int i = 1; i <= 5; i++) Host.RegisterResource("Planets/" + i, Mesh3D(Host.Prefab("Planet" + i)));
 		Host.RegisterScene("title", Title);
 		Host.RegisterScene("worlds", Worlds);

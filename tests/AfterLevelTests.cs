@@ -263,11 +263,11 @@ public class AfterLevelTests : GameTest {
 
 	[Fact]
 	public void DunkysButtonOpensItsWindowOverTheSelect() {
-		Unlock(4);
+		Unlock(4, false);
 		Load("Level_1_4", 4);
 		OpenMenu();
 		Tap("DunkyButton");
-		Assert.True(ChooseSmashy.locked && Shows("DUNKY") && Shows("Dunky brings the team!"));
+		Assert.True(ChooseSmashy.locked && Find<TutorialWindow>().header.text == "DUNKY" && Shows("Dunky brings the team!"));
 		Tap("Close");
 		Host.Step();
 		Assert.False(ChooseSmashy.locked || Find<TutorialWindow>());
@@ -298,7 +298,7 @@ public class AfterLevelTests : GameTest {
 	public void FirstLevelShowsItsWindowOnceAndTheHandPlaysItsSteps() {
 		Load("Level_1_1", 5);
 		TutorialHand hand = Find<TutorialHand>();
-		Assert.True(Shows("LEVEL 1") && !LevelManager.instance.active);
+		Assert.True(Shows("LEVEL 1") && !LevelManager.instance.active && !GameObject.Find("Try"));
 		Tap("Close");
 		Host.Step();
 		Draw(new Vector2(-1, -4), new Vector2(1, -4));

@@ -33,7 +33,7 @@ public class TutorialWindow : MonoBehaviour {
 	}
 
 	public void dunky() {
-		header.text = GameManager.smashies[GameManager.currentSmashy].ToUpper();
+		header.text = GameManager.smashies[GameManager.SmashyMonsterNames.SmashyFairy].ToUpper();
 		body.text = "Dunky brings the team! Each new trampoline throws the team up, and a full charge makes them all dunk.";
 	}
 

@@ -134,8 +134,8 @@ namespace UnityEngine {
 	}
 
 	public static class Random {
-		static System.Random r = new(12345);
-		static int s = 12345;
+		static int s = Environment.TickCount; // Unity seeds anew at each start; Host.Reset sets 12345 for repeatable tests
+		static System.Random r = new(s);
 		public static int seed { get => s; set { s = value; r = new System.Random(value); } }
 		public static float value => (float)r.NextDouble();
 		public static float Range(float min, float max) => min + (max - min) * value;
