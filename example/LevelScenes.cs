@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -434,6 +435,7 @@ public static partial class Scenes {
 		GameObject g = O("Boss", null, 0, 3);
 		g.AddComponent<Animator>();
 		Boss b = Add<Boss>(g);
+		g.AddComponent<BossAnimator>();
 		b.head.name = "Joint_Neck";
 		b.HPImage = Swap(b.HPImage, b.HP.gameObject.AddComponent<Image>());
 		b.HP.name = "HP";
@@ -473,5 +475,45 @@ public static partial class Scenes {
 		ring.boss = true;
 		ring.brick = bb;
 		O("Paddle", null, 0, -5.25f).AddComponent<PaddleControl>();
+	}
+}
+
+// The host's part for the boss's Animator controller, as AnimationEvents is for the cutscene: from the parameters Boss sets,
+// it plays the controller's states (the state IsName sees) with their animation events and state callbacks.
+public class BossAnimator : MonoBehaviour {
+	Animator a;
+	WaitForSeconds Play(string state, float seconds, string e = null, object arg = null) {
+		a.state = state;
+		if (e != null) SendMessage(e, arg);
+		return new WaitForSeconds(seconds);
+	}
+	bool Take(string trigger) { bool on = a.GetBool(trigger); a.SetBool(trigger, false); return on; }
+	IEnumerator Start() {
+		a = GetComponent<Animator>();
+		while (a.speed == 0 || !a.GetBool("spawn")) yield return null;
+		yield return Play("startup", 1, "startup");
+		while (true) {
+			if (a.GetBool("spawn")) Play("spawn", 0, "spawn");
+			while (a.GetBool("spawn")) yield return null;
+			Play("idle", 0);
+			new BossIdleState().OnStateEnter(a, a.GetCurrentAnimatorStateInfo(0), 0);
+			for (float t = 0; t < 3 && !a.GetBool("hurt") && !a.GetBool("dead"); t += Time.deltaTime) yield return null;
+			if (Take("dead")) {
+				yield return Play("dead", 1, "destroy");
+				SendMessage("goToCredits");
+				yield break;
+			}
+			if (Take("hurt")) {
+				Play("hurt", 0);
+				new BossDisable().OnStateEnter(a, a.GetCurrentAnimatorStateInfo(0), 0);
+				yield return new WaitForSeconds(.5f);
+			} else if (Take("dodge")) yield return Play("fallingBricks", .5f, "fallingBricks");
+			else {
+				int x = 1 + (int)a.parameters["random"];
+				yield return Play("lavabossswipe", .3f, "startSwipe", x);
+				yield return Play("lavabossswipe", .5f, "swipe" + x + "sound");
+				yield return Play("lavabossswipe", .2f, "endSwipe");
+			}
+		}
 	}
 }

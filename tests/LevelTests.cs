@@ -218,18 +218,20 @@ public class LevelTests : LevelTest {
 		GameObject body = GameObject.Find("Body");
 		AudioSource music = Music.instance.source;
 		for (int hp = 19; hp >= 0; hp--) {
+			Host.Run(2);
 			Host.Collide(ball.gameObject, body, body.transform.position);
 			Assert.Equal(hp, boss.health);
 			Assert.Equal(6.5f * hp / 20, boss.HP.sizeDelta.x, 3);
 			if (hp == 10) Assert.Equal(1.5f, music.pitch);
 			if (hp == 5) Assert.Equal(1.75f, music.pitch);
-			if (hp > 0) boss.SendMessage("enableBricks");
+			if (hp == 5) Assert.NotNull(Find<BrickPower>());
 		}
+		Assert.Equal(3, boss.head.childCount);
+		Assert.Equal(0, boss.hotlava.position.y, 3);
 		Assert.Equal(.2f, Time.timeScale);
 		Assert.False(LevelManager.instance.active);
 		Assert.True(ball.rigid.isKinematic);
-		boss.SendMessage("goToCredits");
-		Host.Step();
+		Host.Run(5.5f);
 		Assert.True(GameManager.unlockedsmashies[7] && GameManager.boughtsmashies[7]);
 		Assert.Equal(3, GameManager.smashystars[0, 2, 30]);
 		Assert.Equal(1, GameManager.achievements[27]);
