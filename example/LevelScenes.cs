@@ -402,6 +402,7 @@ public static partial class Scenes {
 			case 29:
 				GameObject cb = Put(s, root, 1.2f, 1.5f), cac = Ball(O("Cactus", root, 1.2f, 2.25f), 5);
 				cac.GetComponent<CactusBrick>().brick = cb;
+				cac.GetComponent<Ball>().notASmashy = true;
 				cac.GetComponent<Rigidbody2D>().isKinematic = true;
 				Put(BrickP(9, false), root, -1.2f, 1.5f).AddComponent<ExplodeOnImpact>();
 				break;

@@ -119,6 +119,18 @@ public class AfterLevelTests : GameTest {
 	}
 
 	[Fact]
+	public void FirstWinOfLevelThreeShowsNextOnceItsCheevoIsRedeemed() {
+		GameManager.tutorials[2] = true;
+		Win("Level_1_3");
+		Animator next = EndLevelUI.instance.nextBar.GetComponent<Animator>();
+		Assert.DoesNotContain("popup", next.triggers);
+		Tap(Bar("CheevoBar"));
+		Assert.Contains("popup", next.triggers);
+		Reload();
+		Assert.True(GameManager.FLAGS[3]);
+	}
+
+	[Fact]
 	public void HeartBarAddsAHeartToASmashyThatLovesYouEnough() {
 		Unlock(1);
 		GameManager.smashylove[1] = 22;
@@ -162,6 +174,9 @@ public class AfterLevelTests : GameTest {
 		GameManager.tutorials[1] = true;
 		Win("Level_1_2");
 		Assert.Equal(new[] { "SKIN UNLOCKED: Puff", "5/5" }, Bar("ChallengeBar").GetComponentsInChildren<Text>().Select(t => t.text));
+		int best = GameManager.highscores[0, 1];
+		Win("Level_1_2", 5); // a replay for fewer points, three stars again
+		Assert.Equal((best, 5), (GameManager.highscores[0, 1], GameManager.activeChallenges[2]));
 		Load("Level_1_4", 4);
 		OpenMenu();
 		Tap("Challenge");

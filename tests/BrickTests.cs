@@ -197,12 +197,15 @@ public class BrickTests : LevelTest {
 
 	[Fact]
 	public void TheTimerGreysItsStars() {
-		Play("Level_1_22");
+		Ball ball = Play("Level_1_22");
 		Timer t = Find<Timer>();
 		Host.Run(2);
 		Color grey = new Color(.4f, .4f, .4f);
 		Assert.Equal(grey, t.children[2].GetComponent<SpriteRenderer>().color);
 		Assert.NotEqual(grey, t.children[1].GetComponent<SpriteRenderer>().color);
+		foreach (GameObject b in Bricks()) Hit(ball, b);
+		Host.Run(10); // points for three stars, but the win gives the two the timer left
+		Assert.Equal((2, 2), (EndLevelUI.instance.STARS, GameManager.stars[0, 21]));
 	}
 
 	[Fact]

@@ -165,6 +165,12 @@ public class LevelTests : LevelTest {
 		Host.Step();
 		Assert.True(Gone(ball.gameObject));
 		Assert.Equal(8, Object.FindObjectsOfType<Egg>().Length);
+		ball = Find<CactusBrick>().GetComponent<Ball>(); // gone as to the bottom: back for a trampoline
+		Assert.Equal(2, GameplayManager.instance.trampolinesLeft);
+		Assert.Equal(-1, ball.transform.position.y, 1);
+		for (int i = 0; i < 2; i++) Draw(new Vector2(-2, -5), new Vector2(2, -5));
+		Bounce(ball, LineSpawn.instance.currentTram.gameObject);
+		Assert.True(LevelManager.instance.end); // none left: lost
 	}
 
 	[Fact]

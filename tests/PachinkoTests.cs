@@ -66,6 +66,7 @@ public class PachinkoTests : GameTest {
 		Into(b, "Smashy");
 		Assert.Equal(outOf, Pm.button.triggers.Contains("flash"));
 		Assert.False(GameManager.unlockedsmashies[1]);
+		Load("pachinko", 0.1f); Assert.Equal(coins - 75, GameManager.coins); // the spend was saved
 	}
 
 	[Fact]

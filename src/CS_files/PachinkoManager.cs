@@ -172,6 +172,7 @@ public class PachinkoManager : MonoBehaviour {
 
         GameManager.addCoins(-coinsNeeded);
         GameManager.coinsSpentOnPachinko += coinsNeeded;
+        GameManager.Save();
         coinsUsed += coinsNeeded;
         coins.text = "" + GameManager.coins;
     }

@@ -24,6 +24,9 @@ public class CactusBrick : MonoBehaviour, IAbility {
 		collider2.enabled = false;
 		if(GameplayManager.instance!=null && falling){
 			GameplayManager.instance.playerStart += enable;
+			if(LevelManager.instance.start){
+				enable();
+			}
 		}
 	}
 
@@ -89,6 +92,7 @@ public class CactusBrick : MonoBehaviour, IAbility {
 				GetComponentInChildren<ParticleSystem>().Play();
 				Destroy(transform.FindChild("Particles").gameObject, 1f);
 				transform.FindChild("Particles").parent = null;
+				GameplayManager.instance.ballGone(ball);
 				Destroy(this.gameObject);
 			}
 		}

@@ -199,7 +199,7 @@ public class EndLevelUI : MonoBehaviour {
 			}
 		}
 
-		GameManager.highscores[world,level] = points;
+		GameManager.highscores[world,level] = Mathf.Max(GameManager.highscores[world,level], points);
 
 		challengecomplete = checkChallenge(STARS);
         evaluateStars(STARS);
@@ -325,7 +325,7 @@ public class EndLevelUI : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f * twobar);
 
 
-		if(GameManager.currentlevel[0] != 2 || GameManager.currentworld != 0 || GameManager.FLAGS[3] || initialscore > 0) {
+		if((GameManager.currentlevel[0] != 2 || GameManager.currentworld != 0 || GameManager.FLAGS[3] || initialscore > 0) && !banners.ContainsKey(BarType.Next)) {
 			spawnBar(BarType.Next);
 		}
 
@@ -338,6 +338,7 @@ public class EndLevelUI : MonoBehaviour {
 		if(GameManager.CHALLENGES[world,GameManager.currentlevel[world]] == GameManager.currentSmashy)
 		if(GameManager.currentChallenges[world,GameManager.currentlevel[world]]) {
 			GameManager.activeChallenges[GameManager.currentSmashy]++;
+			GameManager.currentChallenges[world,GameManager.currentlevel[world]] = false;
 			return true;
 		}
 		return false;
@@ -663,6 +664,8 @@ public class EndLevelUI : MonoBehaviour {
 	}
 	bool checkStars(int x)
 	{
+		if(STARS >= LevelManager.instance.stars)
+			return false;
 		if(x >= minPoints * 3 && STARS == 2) {
 			STARS++;
 			trigger(stars[2]);
@@ -821,6 +824,11 @@ public class EndLevelUI : MonoBehaviour {
 			addTreasure(coins);
 			banners[BarType.Cheevo].GetComponent<Animator>().SetTrigger("cheevo");
 			Destroy(banners[BarType.Cheevo].GetComponent<Button>());
+			if(!GameManager.FLAGS[3] && !banners.ContainsKey(BarType.Next)) {
+				GameManager.FLAGS[3] = true;
+				GameManager.Save();
+				spawnNextTutorial();
+			}
 			if(coins >= PACHINKO_MONEY)
 				if(!GameManager.areAllSmashiesUnlocked())
 				if(!showpachinko) {

@@ -127,6 +127,14 @@ public class GameplayManager : MonoBehaviour {
 		}
 	}
 
+	public void ballGone(Ball b) {
+		if (!b.notASmashy && --LevelManager.instance.balls == 0 && LevelManager.instance.active) {
+			hitBottom();
+			if (!LevelManager.instance.end)
+				spawnBall();
+		}
+	}
+
 	public void decreaseTrampolines() {
 		trampolinesLeft--;
 		GUIManager.instance.updateTrampolines(false);

@@ -29,6 +29,8 @@ public class LevelManager : MonoBehaviour {
 	public void win() {
 		end = true;
 		active = false;
+		foreach (Timer t in FindObjectsOfType<Timer>())
+			t.CheckEnd();
 		GUIManager.instance.fadeOutAndDie();
 		AudioManager.instance.playSound(17);
 		Invoke("showEnd", 1f);
