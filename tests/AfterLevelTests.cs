@@ -104,6 +104,19 @@ public class AfterLevelTests : GameTest {
 	}
 
 	[Fact]
+	public void AnAdSkippedPaysNothingAndTheEndScreenGoesOn() {
+		Advertisement.result = ShowResult.Skipped;
+		Win("Level_1_4");
+		int coins = GameManager.coins;
+		Tap(Bar("AdBar"));
+		Host.Run(2);
+		Assert.Equal(coins, GameManager.coins);
+		Tap(EndLevelUI.instance.nextBar);
+		Host.Step();
+		Assert.Equal("Level_1_5", Host.scene);
+	}
+
+	[Fact]
 	public void CheevoBarRedeemsACompletedCheevoOnce() {
 		Win("Level_1_4");
 		GameObject bar = Bar("CheevoBar");
@@ -195,6 +208,11 @@ public class AfterLevelTests : GameTest {
 		Assert.Equal("Shelly is HEARTBROKEN!", es.heartbroken.text);
 		OpenMenu();
 		Assert.Equal(("HEARTBROKEN", "Pay coins to revive Shelly or watch an ad to revive everyone"), (Menu.text.text, Menu.flavor.text));
+		Swipe(1);
+		Tap("X"); // closed on Flamey: Shelly can't come back
+		Host.Step();
+		Assert.Equal(0, GameManager.currentSmashy);
+		Assert.NotNull(Smashy().GetComponent<SmashyFire>());
 	}
 
 	[Fact]

@@ -133,6 +133,7 @@ public class BrickTests : LevelTest {
 	public void OneSidedBreaksOnlyFromItsSide() {
 		Ball ball = Play("Level_1_15");
 		GameObject o = Brick<OneSidedBrick>();
+		Host.Collide(GameObject.Find("Bottom"), o, o.transform.position); // no smashy in the contact
 		ball.transform.position = o.transform.GetChild(3).position;
 		Hit(ball, o);
 		Host.Step();
@@ -165,6 +166,7 @@ public class BrickTests : LevelTest {
 		Ball ball = Play("Level_1_17");
 		GameObject t = Brick<BrickTrampolineUp>();
 		Hit(ball, t);
+		Host.Collide(ball.gameObject, t, t.transform.position, "Stay");
 		Host.Run(.9f);
 		Assert.Equal(9, GameplayManager.instance.trampolinesLeft);
 		Assert.Equal("9", GUIManager.instance.trampolines.text);
@@ -216,6 +218,9 @@ public class BrickTests : LevelTest {
 		Assert.True(cyl.activeSelf);
 		g.SwitchPressed();
 		Assert.False(cyl.activeSelf);
+		g.SwitchDone();
+		Host.Step(2);
+		Assert.True(cyl.activeSelf);
 	}
 
 	[Theory]
@@ -230,6 +235,20 @@ public class BrickTests : LevelTest {
 		var before = t.Select(x => (x.position, x.eulerAngles.z)).ToArray();
 		Host.Run(4);
 		Assert.Contains(t.Select((x, i) => (x.position - before[i].position).magnitude + Mathf.Abs(x.eulerAngles.z - before[i].z)), d => d > .05f);
+	}
+
+	[Fact]
+	public void ASnakeHeadWithNoWayOutStays() {
+		Load("Level_1_24", 1);
+		SnakeScript s = Find<SnakeScript>();
+		Transform[] seg = s.transform.Cast<Transform>().ToArray();
+		Vector2 head = s.transform.position + new Vector3(2.8f, 1.2f); // a corner: no room up or right
+		seg[0].position = head;
+		seg[1].position = head - new Vector2(0, s.ySnapSize);
+		seg[2].position = head - new Vector2(s.xSnapSize, s.ySnapSize);
+		seg[3].position = head - new Vector2(s.xSnapSize, 0);
+		Host.Run(1.1f);
+		Assert.Equal((Vector3)head, seg[0].position);
 	}
 
 	[Fact]

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Soomla.Store;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
@@ -24,6 +25,7 @@ public abstract class GameTest : IDisposable {
 		ChooseWorld.able = AudioManager.settingenabled = AudioManager.comboenabled = true;
 		LevelStyle.simple = false;
 		SoomlaStore.paid = false;
+		Advertisement.result = ShowResult.Finished;
 		SoomlaStore.asked.Clear();
 		StoreEvents.OnItemPurchased = null;
 		StoreEvents.OnRestoreTransactionsFinished = null;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -27,6 +28,7 @@ public class LevelTests : LevelTest {
 	public void PlayingALevelScoresBricksAndWins() {
 		Load("Level_1_4");
 		Host.Step();
+		LevelStyle.instance.colors = LevelStyle.instance.colors.Take(1).ToArray(); // a style of one colour
 		Assert.All(Bricks(), b => Assert.Equal(9, b.transform.position.y));
 		Host.Run(3);
 		Assert.True(LevelManager.instance.active);
@@ -198,6 +200,18 @@ public class LevelTests : LevelTest {
 		Host.Run(10);
 		Assert.All(team, b => Assert.Equal(1, b.special));
 		Assert.DoesNotContain(Bricks(), b => b.GetComponent<Collider2D>().isTrigger);
+	}
+
+	[Fact]
+	public void DunkysHitSoundsComeBackAfterALevelLeftRightAfterOne() {
+		for (int run = 0; run < 2; run++) { // the second level loads in the frame of the first level's sound
+			Ball ball = Play("Level_1_4", 4);
+			SmashyDunky d = ball.GetComponent<SmashyDunky>();
+			List<AudioClip> played = AudioManager.instance.source.played;
+			int before = played.Count;
+			for (int i = 0; i < 50 && !played.Skip(before).Any(d.soundFX.Contains); i++) Host.Collide(ball.gameObject, GameObject.Find("WallLeft"), ball.transform.position);
+			Assert.Contains(played.Skip(before), d.soundFX.Contains);
+		}
 	}
 
 	[Fact]

@@ -310,6 +310,8 @@ public class ChooseWorld : MonoBehaviour {
 			header.text = "LOCKED";
 			if(i == 4) {
 				setText("PROBABLY BEFORE NOVEMBER");
+			} else {
+				setText(centerObject.name);
 			}
 			button.SetActive(false);
 

@@ -108,7 +108,8 @@ public static class GameManager {
 	public static void Load() {
 		loaded = true;
 		if (!File.Exists(file)) return;
-		JsonElement root = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+		using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file));
+		JsonElement root = doc.RootElement;
 		foreach (string s in SAVED) {
 			FieldInfo f = typeof(GameManager).GetField(s);
 			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType().MakeArrayType() : f.FieldType;
@@ -134,7 +135,7 @@ public static class GameManager {
 	public static void addCoin() { coins++; }
 	public static void addCoin(int n) { coins += n; }
 	public static void addCoins(int n) { coins += n; }
-	public static void subtractCoin() { coins--; }
+	public static void subtractCoin(int n) { coins -= n; }
 
 	public static void addLove(int love) { smashylove[currentSmashy] += love; }
 

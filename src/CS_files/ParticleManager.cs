@@ -72,7 +72,7 @@ public class ParticleManager: MonoBehaviour
 
 	public void breakBrick (Vector3 pos, int i)
 	{
-        if (i < 4) {
+        if (i < 3) {
 			if (breakbrickInstance != null) {
 				breakbrickInstance.transform.position = new Vector3 (pos.x, pos.y, 0);
 				breakbrickInstance.Emit (Random.Range (3, 6));

@@ -29,10 +29,10 @@ public class Fish : MonoBehaviour
 			speedAdjustment -= deceleration;
 		}
 
-		float adjustedSpeed = (currentSpeed + speedAdjustment) * Time.deltaTime;
+		float adjustedSpeed = currentSpeed + speedAdjustment;
 		adjustedSpeed = Mathf.Min (maxSpeed, adjustedSpeed);
 		adjustedSpeed = Mathf.Max (minSpeed, adjustedSpeed);
-		transform.position += new Vector3 (adjustedSpeed, 0.0f, 0.0f);
+		transform.position += new Vector3 (adjustedSpeed * Time.deltaTime, 0.0f, 0.0f);
 		currentSpeed += speedAdjustment * Time.deltaTime;
 		Debug.Log (currentSpeed + " " + adjustedSpeed);
 	}

@@ -73,7 +73,7 @@ public class BrickAnimation : MonoBehaviour {
 		if(m != null){
 			if(matNum != -1 && LevelStyle.instance != null && LevelStyle.instance.colors.Length > 0){
 				MaterialPropertyBlock mpb = new MaterialPropertyBlock();
-				mpb.SetColor("_Color", LevelStyle.instance.colors[color]);
+				mpb.SetColor("_Color", LevelStyle.instance.colors[color % LevelStyle.instance.colors.Length]);
 				m.SetPropertyBlock(mpb);
 			}
 			DestroyBrick db = GetComponent<DestroyBrick>();

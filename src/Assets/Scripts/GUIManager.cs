@@ -288,7 +288,7 @@ public class GUIManager : MonoBehaviour {
 	}
 
 	public void subtractCoin(int coins) {
-		GameManager.subtractCoin();
+		GameManager.subtractCoin(coins);
 		int newC = GameManager.coins;
 		coin.text = "" + newC;
 		coinAnim.Play ();

@@ -9,7 +9,7 @@ public class GenerateMesh : MonoBehaviour {
 		meshF = GetComponent<MeshFilter>();
 		Mesh mesh = meshF.mesh;
 
-		Vector3[] points = new Vector3[10*10*2];
+		Vector3[] points = new Vector3[10*10];
 		Vector2[] uvs = new Vector2[10*10];
 		for (int i = 0; i < 10; i++)
 		{
@@ -23,17 +23,17 @@ public class GenerateMesh : MonoBehaviour {
 		mesh.vertices = points;
 		mesh.uv = uvs;
 
-		int[] tris = new int[10*10*3];
+		int[] tris = new int[9*9*6];
 		for (int i = 0; i < 9; i++)
 		{
 			for (int j = 0; j < 9; j++)
 			{
-				tris[(i*10+j)*3] = (i+1)*10+j;
-				tris[(i*10+j)*3+1] = i*10+j+1;
-				tris[(i*10+j)*3+2] = i*10+j;
-				tris[(i*10+j)*3+4] = (i+1)*10+j;
-				tris[(i*10+j)*3+5] = (i+1)*10+j+1;
-				tris[(i*10+j)*3+3] = i*10+1+j;
+				tris[(i*9+j)*6] = (i+1)*10+j;
+				tris[(i*9+j)*6+1] = i*10+j+1;
+				tris[(i*9+j)*6+2] = i*10+j;
+				tris[(i*9+j)*6+4] = (i+1)*10+j;
+				tris[(i*9+j)*6+5] = (i+1)*10+j+1;
+				tris[(i*9+j)*6+3] = i*10+1+j;
 			}
 		}
 

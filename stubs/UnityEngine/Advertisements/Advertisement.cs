@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): always ready; each ad counts as watched to the end at once.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): always ready; each ad ends at once with `result` (watched to the end unless a test sets it).
 using System;
 
 namespace UnityEngine.Advertisements
@@ -13,6 +13,7 @@ namespace UnityEngine.Advertisements
 	public static class Advertisement
 	{
 		public static int shown;
+		public static ShowResult result = ShowResult.Finished;
 
 		public static bool IsReady() { return true; }
 		public static bool IsReady(string placement) { return true; }
@@ -20,7 +21,7 @@ namespace UnityEngine.Advertisements
 		public static void Show(string placement = null, ShowOptions options = null)
 		{
 			shown++;
-			if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
+			if (options != null && options.resultCallback != null) options.resultCallback(result);
 		}
 	}
 }

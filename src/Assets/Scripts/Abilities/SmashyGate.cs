@@ -57,7 +57,7 @@ public class SmashyGate : MonoBehaviour, ISwitch {
 	
 	private bool SmashyInside () {
 		if (!keepOpenIfSmashyInside) {
-			return true;
+			return false;
 		}
 		return gateMiddle.SmashyInside();
 	}

@@ -80,6 +80,10 @@ public class SnakeScript : MonoBehaviour {
 				return;
 			}
 		}
+		Vector2 head = snakeSegments[0].transform.position;
+		if(!checkChosenDirection(head + new Vector2(0,ySnapSize)) && !checkChosenDirection(head - new Vector2(0,ySnapSize)) && !checkChosenDirection(head + new Vector2(xSnapSize,0)) && !checkChosenDirection(head - new Vector2(xSnapSize,0))){
+			return;
+		}
 		direction = (Direction)Random.Range(0,4);
 		moveHeadSegment();
 	}

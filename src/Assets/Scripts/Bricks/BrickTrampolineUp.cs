@@ -26,7 +26,8 @@ public class BrickTrampolineUp : MonoBehaviour, IBrick {
     /// <param name="b">Ball that hit it.</param>
     /// <param name="special">The ball's rank in smashiness.</param>
     public void Collide(Ball b, int special) {
-        if (b != null) {
+        if (b != null && !collided) {
+            collided = true;
             AudioManager.instance.playSound(sound);
             ParticleManager.instance.breakBrick(transform.position, 5);
             Shake.instance.shake(0.5f, 1);
@@ -52,5 +53,6 @@ public class BrickTrampolineUp : MonoBehaviour, IBrick {
 
     public void TurnVisible() {
         GetComponent<MeshRenderer>().enabled = true;
+        collided = false;
     }
 }

@@ -11,7 +11,7 @@ public class OneSidedBrick : MonoBehaviour, IBrick {
 
     public void Collide(Ball b, int special) {
         if (!dead) {
-            if (checkSide(b.transform.position) || special == 2) {
+            if ((b != null && checkSide(b.transform.position)) || special == 2) {
                 AudioManager.instance.playSound(1);
                 ParticleManager.instance.breakBrick(transform.position, 0);
                 ParticleManager.instance.breakBrick(transform.position, 7);

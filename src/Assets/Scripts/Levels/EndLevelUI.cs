@@ -104,7 +104,7 @@ public class EndLevelUI : MonoBehaviour {
 		dials[1].transform.localPosition = new Vector3(-1.75f + 3.5f * ((float)LevelManager.instance.twoStars / LevelManager.instance.threeStars),0.32f,0);
 
 		try {
-			firsttime = GameManager.unlockedlevels[world,level + 1];
+			firsttime = !GameManager.unlockedlevels[world,level + 1];
 		} catch {
 		}
 		print("First time?" + firsttime);
@@ -447,7 +447,7 @@ public class EndLevelUI : MonoBehaviour {
                 MarketItem marketItem = (pvi.PurchaseType as PurchaseWithMarket).MarketItem;
                 if (marketItem != null)
                 {
-                    if (marketItem.MarketPriceAndCurrency != null)
+                    if (marketItem.MarketPriceAndCurrency != null && !string.IsNullOrEmpty(marketItem.MarketCurrencyCode))
                     {
                         mytext[1].text = marketItem.Price.ToString("n2") + " " + marketItem.MarketCurrencyCode;
                     }
@@ -783,6 +783,10 @@ public class EndLevelUI : MonoBehaviour {
 
         StartCoroutine(waitForPurchase());
     }
+    void OnDestroy()
+    {
+        StoreEvents.OnMarketPurchase -= onMarketPurchase;
+    }
     IEnumerator waitForPurchase()
     {
         while(!GameManager.unlockedsmashies[GameManager.currentSmashy])
@@ -915,9 +919,13 @@ public class EndLevelUI : MonoBehaviour {
                 break;
             case ShowResult.Skipped:
                 Debug.Log("The ad was skipped before reaching the end.");
+                outro = false;
+                removeBar(BarType.Advert);
                 break;
             case ShowResult.Failed:
                 Debug.LogError("The ad failed to be shown.");
+                outro = false;
+                removeBar(BarType.Advert);
                 break;
         }
     }

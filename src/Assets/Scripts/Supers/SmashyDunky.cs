@@ -20,7 +20,7 @@ public class SmashyDunky : MonoBehaviour, IAbility {
 	
 	public void Activate () {
 		for (int i = 0; i < otherballs.Length; ++i) {
-			if (!otherballs[i].Equals (ball)) {
+			if (otherballs[i] != null && !otherballs[i].Equals (ball)) {
 				otherballs[i].rigid.velocity = new Vector2(ball.rigid.velocity.x * 1.5f, Mathf.Abs (ball.rigid.velocity.y) + 5f);
 				otherballs[i].rigid.velocity = Vector2.ClampMagnitude(Mathf.Max (otherballs[i].rigid.velocity.magnitude, 5f) * otherballs[i].rigid.velocity.normalized, 22);
 			}
@@ -31,6 +31,7 @@ public class SmashyDunky : MonoBehaviour, IAbility {
 		transform.root.GetComponentInChildren<Animator>().SetTrigger("dunk");
 		AudioManager.instance.playSound(megaFX[Random.Range(0,2)]);
 		for (int i = 0; i < otherballs.Length; ++i) {
+			if (otherballs[i] == null) continue;
 			otherballs[i].power = ball.power;
 			StartCoroutine(otherballs[i].GetComponent<SmashyDunky>().mega());
 		}
@@ -113,6 +114,10 @@ public class SmashyDunky : MonoBehaviour, IAbility {
 	
 	void ready () {
 		audioready = true;
+	}
+
+	void OnDisable () {
+		ready();
 	}
 	
 }

@@ -287,7 +287,7 @@ public class ChooseSmashy : MonoBehaviour {
     {
         Transform target = slider.GetChild(GameManager.smashysort[GameManager.currentSmashy]);
         GameObject replacement = Instantiate(GameManager.smashyResourceLoader(GameManager.currentSmashy)) as GameObject;
-        replacement.name = transform.name;
+        replacement.name = target.name;
         replacement.transform.SetParent(target.parent);
         replacement.transform.localPosition = target.localPosition;
         replacement.transform.SetSiblingIndex(target.GetSiblingIndex());
@@ -349,7 +349,7 @@ public class ChooseSmashy : MonoBehaviour {
                 var market = (item.PurchaseType as PurchaseWithMarket).MarketItem;
                 if (market != null)
                 {
-                    if (market.MarketPriceAndCurrency != null && (!price.text.Equals(string.Empty)))
+                    if (market.MarketPriceAndCurrency != null && !string.IsNullOrEmpty(market.MarketCurrencyCode))
                     {
                         print("Price and code");
                         price.text = market.Price.ToString("n2") + " " + market.MarketCurrencyCode;
@@ -559,7 +559,7 @@ public class ChooseSmashy : MonoBehaviour {
     {
         if (locked == false)
         {
-            if (GameManager.smashyhearts[GameManager.currentSmashy] > 0)
+            if (GameManager.smashyhearts[mysmashy] > 0)
             {
                 GameManager.currentSmashy = mysmashy;
             }
@@ -812,6 +812,11 @@ public class ChooseSmashy : MonoBehaviour {
             StartCoroutine(grow(centerObject.transform, GameManager.currentSmashy));
             slider.GetChild(GameManager.smashysort[GameManager.currentSmashy]).GetComponent<Animation>().Play();
         }
+    }
+
+    void OnDestroy()
+    {
+        StoreEvents.OnMarketPurchase -= onMarketPurchase;
     }
 
     public static ChooseSmashy instance;
