@@ -50,7 +50,7 @@ public class ChooseWorld : MonoBehaviour {
 
         if(GameObject.Find("AudioManager") == null)
         {
-            GameObject audManObj = (GameObject)Instantiate(audioManager);
+            GameObject audManObj = Instantiate(audioManager);
             audManObj.name = "AudioManager";
         }
 
@@ -120,7 +120,7 @@ public class ChooseWorld : MonoBehaviour {
 
         if (GameManager.update)
         {
-            GameObject tut = (GameObject)Instantiate(tutorialWindow);
+            Instantiate(tutorialWindow);
             GameManager.update = false;
             ChooseWorld.able = false;
 	    }

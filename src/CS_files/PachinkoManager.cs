@@ -75,12 +75,12 @@ public class PachinkoManager : MonoBehaviour {
         GameManager.tutorials[8] = true;
         if (GameObject.Find("AudioManager") == null)
         {
-            GameObject am = (GameObject)Instantiate(audioManager);
+            GameObject am = Instantiate(audioManager);
             am.name = "AudioManager";
         }
         if (GameObject.Find("ParticleManager") == null)
         {
-            GameObject pm = (GameObject)Instantiate(particleManager);
+            GameObject pm = Instantiate(particleManager);
             pm.name = "ParticleManager";
         }
         GameObject m = GameObject.Find("Music");

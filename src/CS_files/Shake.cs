@@ -22,7 +22,7 @@ public class Shake : MonoBehaviour {
         while (t > 0)
         {
             t -= .1f * 100 * Time.deltaTime;
-            transform.position = (Vector3)(new Vector2(startTransform.x, startTransform.y) + Random.insideUnitCircle * strength/8);
+            transform.position = new Vector2(startTransform.x, startTransform.y) + Random.insideUnitCircle * strength/8;
             transform.position += new Vector3(0,0,z);
             yield return null;
         }

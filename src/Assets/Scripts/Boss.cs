@@ -207,7 +207,7 @@ public class Boss : MonoBehaviour {
 		StartCoroutine(flash());
 
 		health -= lost;
-		HP.sizeDelta = new Vector2(6.5f * (float) health / (float) maxhealth, 0.6f);
+		HP.sizeDelta = new Vector2(6.5f * health / maxhealth, 0.6f);
 		if(health <= 10 && phase == 0){
 			phase = 1;
 			if(Music.instance != null){
@@ -310,7 +310,7 @@ public class Boss : MonoBehaviour {
 		destroy();
 		yield return new WaitForSeconds(0.3f);
 		GameplayManager.instance.trampolinesLeft = 1000000;
-		GameObject newFlower = Instantiate (flower [phase]) as GameObject;
+		GameObject newFlower = Instantiate (flower [phase]);
 		newFlower.transform.parent = head;
 		newFlower.transform.localPosition = Vector3.zero;
 		newFlower.transform.localRotation = Quaternion.identity;

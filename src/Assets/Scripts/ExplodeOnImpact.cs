@@ -33,7 +33,7 @@ public class ExplodeOnImpact : MonoBehaviour {
 		if(speed > 0.6f && LevelManager.instance.start){
 			b.Collide(null,1);
 
-			explosionForce = (Vector2)(transform.position - other.transform.position).normalized*5;
+			explosionForce = (transform.position - other.transform.position).normalized*5;
 
 			Invoke("boom", .5f);
 		}

@@ -129,7 +129,7 @@ public class GUIManager : MonoBehaviour {
 
 	void showTutorialWindow2() {
 		AudioManager.instance.playSound (notifySFX);
-		GameObject _tutorial = (GameObject) GameObject.Instantiate (tutorialWindow);
+		GameObject _tutorial = GameObject.Instantiate (tutorialWindow);
 		TutorialWindow tutWin = _tutorial.GetComponent<TutorialWindow> ();
 		tutWin.BuildTutorial ();
 	}
@@ -137,7 +137,7 @@ public class GUIManager : MonoBehaviour {
 	void showTrySmashyWindow2() {
 		print ("WHYYY");
 		AudioManager.instance.playSound (notifySFX);
-		GameObject _tutorial = (GameObject) GameObject.Instantiate (trySmashyWindow);
+		GameObject _tutorial = GameObject.Instantiate (trySmashyWindow);
 		TutorialWindow tutWin = _tutorial.GetComponent<TutorialWindow> ();
 		int rand = pickRandomTrialSmashy ();
 		tutWin.BuildTrySmashy (rand);
@@ -165,7 +165,7 @@ public class GUIManager : MonoBehaviour {
 	public void showTutorialDunky() {
 		GUIManager.smashymenu = true;
 		AudioManager.instance.playSound (notifySFX);
-		GameObject _tutorial = (GameObject) GameObject.Instantiate (tutorialWindow);
+		GameObject _tutorial = GameObject.Instantiate (tutorialWindow);
 		TutorialWindow tutWin = _tutorial.GetComponent<TutorialWindow> ();
 		tutWin.dunky ();
 	}
@@ -177,7 +177,7 @@ public class GUIManager : MonoBehaviour {
 
 	void showTutorialSmashy2() {
 		AudioManager.instance.playSound (notifySFX);
-		GameObject _tutorial = (GameObject) GameObject.Instantiate (tutorialWindow);
+		GameObject _tutorial = GameObject.Instantiate (tutorialWindow);
 		TutorialWindow tutWin = _tutorial.GetComponent<TutorialWindow> ();
 		tutWin.BuildSmashy ();
 	}

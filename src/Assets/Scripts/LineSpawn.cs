@@ -36,7 +36,7 @@ public class LineSpawn : MonoBehaviour {
 		float length = Vector2.Distance(a, b);
 		if (length < MIN_LENGTH)
 			return;
-		GameObject t = (GameObject)Instantiate(trampoline, (Vector3)((a + b) / 2), Quaternion.Euler(0, 0, Mathf.Atan2(b.y - a.y, b.x - a.x) * Mathf.Rad2Deg));
+		GameObject t = (GameObject)Instantiate(trampoline, (a + b) / 2, Quaternion.Euler(0, 0, Mathf.Atan2(b.y - a.y, b.x - a.x) * Mathf.Rad2Deg));
 		t.transform.localScale = new Vector3(length, t.transform.localScale.y, t.transform.localScale.z);
 		currentTram = t.GetComponent<Trampoline>();
 		currentTram.linestart = a;

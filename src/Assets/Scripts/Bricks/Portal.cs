@@ -28,7 +28,7 @@ public class Portal : MonoBehaviour {
                 portals = GameObject.FindGameObjectsWithTag("portal");
                 if (portals[i] != gameObject) {
                     otherendObj = portals[i];
-                    otherend = (Portal)otherendObj.GetComponent(typeof(Portal));
+                    otherend = otherendObj.GetComponent<Portal>();
                 }
             }
         }

@@ -15,7 +15,7 @@ public class RotateBrick : MonoBehaviour {
     void Start() {
         me = GetComponent<Transform>();
 
-        Invoke("Turning", (float)sequenceNum/1.5f);
+        Invoke("Turning", sequenceNum/1.5f);
         turn = false;
         totalRotation = 180;
         direction = 1;

@@ -98,7 +98,7 @@ public class EndLevelUI : MonoBehaviour {
 		math = GameObject.Find("Score").GetComponent<Text>();
 		Invoke("activate",0.5f);
 		points = 0;
-		minPoints = (int)((LevelManager.instance.brickMultiplier * 100f) * (float)GameplayManager.instance.totalbricks);
+		minPoints = (int)((LevelManager.instance.brickMultiplier * 100f) * GameplayManager.instance.totalbricks);
 		points_per_tram = (minPoints * 2 / LevelManager.instance.threeStars);
 		dials[0].transform.localPosition = new Vector3(-1.75f,0.32f,0);
 		dials[1].transform.localPosition = new Vector3(-1.75f + 3.5f * ((float)LevelManager.instance.twoStars / LevelManager.instance.threeStars),0.32f,0);
@@ -252,7 +252,7 @@ public class EndLevelUI : MonoBehaviour {
 			if(GameManager.smashyMAXhearts[GameManager.currentSmashy] <= 5) {
 				loveParticle.Emit(love);
 				AudioManager.instance.playSoundPitched(heartblurb);
-				loveParticle.emissionRate = (float)GameManager.smashylove[GameManager.currentSmashy] / 25f;
+				loveParticle.emissionRate = GameManager.smashylove[GameManager.currentSmashy] / 25f;
 				loveParticle.Play();
 			}
 		}
@@ -411,7 +411,7 @@ public class EndLevelUI : MonoBehaviour {
 	}
 	void spawnBar(BarType type)
 	{
-		spawnBar(type,.48f - (1.65f * (float)banners.Count));
+		spawnBar(type,.48f - (1.65f * banners.Count));
 	}
 	void spawnBar(BarType type, float ypos)
 	{
@@ -649,8 +649,8 @@ public class EndLevelUI : MonoBehaviour {
 	void addScore(int spark)
 	{
 		if(pointsbar.sizeDelta.x < 7) {
-			pointsbar.sizeDelta = new Vector2(5.25f * ((float)points / (float)(minPoints * 3)),.3f);
-			sparkle.transform.localPosition = new Vector3(-3.5f + (5.25f * ((float)points / (float)(minPoints * 3))),.32f,0);
+			pointsbar.sizeDelta = new Vector2(5.25f * ((float)points / (minPoints * 3)),.3f);
+			sparkle.transform.localPosition = new Vector3(-3.5f + (5.25f * ((float)points / (minPoints * 3))),.32f,0);
 			if(pointsbar.sizeDelta.x >= 7) {
 				pointsbar.sizeDelta = new Vector2(7,.3f);
 				sparkle.transform.localPosition = new Vector3(3.2f,.32f,0);
@@ -672,7 +672,7 @@ public class EndLevelUI : MonoBehaviour {
 			AudioManager.instance.playStars(2);
 			return true;
 		}
-		if(x >= (minPoints + (((float)(minPoints * 2) * (float)LevelManager.instance.twoStars) / (float)LevelManager.instance.threeStars)) && STARS == 1) {
+		if(x >= (minPoints + (((float)(minPoints * 2) * LevelManager.instance.twoStars) / LevelManager.instance.threeStars)) && STARS == 1) {
 			STARS++;
 			trigger(stars[1]);
 			AudioManager.instance.playStars(1);

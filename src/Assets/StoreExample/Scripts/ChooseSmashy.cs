@@ -80,7 +80,7 @@ public class ChooseSmashy : MonoBehaviour {
         StoreEvents.OnMarketPurchase = null;
         StoreEvents.OnMarketPurchase += onMarketPurchase;
 
-		if (Convert.ToDateTime(GameManager.revive_timer).Equals(Convert.ToDateTime(null)) == false && DateTime.Compare(GameManager.revive_timer, DateTime.UtcNow) < 0){
+		if (GameManager.revive_timer.Equals(Convert.ToDateTime(null)) == false && DateTime.Compare(GameManager.revive_timer, DateTime.UtcNow) < 0){
             print("revive!");
             GameManager.revive_timer = Convert.ToDateTime(null);
 			GameManager.refreshAllHearts();
@@ -286,7 +286,7 @@ public class ChooseSmashy : MonoBehaviour {
     public void resetSmashy()
     {
         Transform target = slider.GetChild(GameManager.smashysort[GameManager.currentSmashy]);
-        GameObject replacement = Instantiate(GameManager.smashyResourceLoader(GameManager.currentSmashy)) as GameObject;
+        GameObject replacement = Instantiate(GameManager.smashyResourceLoader(GameManager.currentSmashy));
         replacement.name = target.name;
         replacement.transform.SetParent(target.parent);
         replacement.transform.localPosition = target.localPosition;
@@ -306,7 +306,7 @@ public class ChooseSmashy : MonoBehaviour {
         if (GameManager.boughtsmashies[i] == false && GameManager.smashyhearts[i] > 0 && i > 0 && GameManager.unlockedsmashies[i])
         {
             loveParticle.Emit(1);
-            loveParticle.emissionRate = (float)GameManager.smashylove[i] / 25f;
+            loveParticle.emissionRate = GameManager.smashylove[i] / 25f;
             loveParticle.Play();
         }
         else
