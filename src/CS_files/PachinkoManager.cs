@@ -255,10 +255,10 @@ public class PachinkoManager : MonoBehaviour {
         {
             if (pegs[GameManager.howManySmashiesUnlocked()-1] != null && GameManager.unlockedsmashies[1] == true)
             {
-                GameObject q = Instantiate(pegs[GameManager.howManySmashiesUnlocked()-1]);
+                Instantiate(pegs[GameManager.howManySmashiesUnlocked()-1]);
             } else
             {
-                GameObject q = Instantiate(pegs[0]);
+                Instantiate(pegs[0]);
             }
             
             pocket = GameObject.Find("SmashyPocket");

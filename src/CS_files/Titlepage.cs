@@ -47,7 +47,7 @@ public class Titlepage : MonoBehaviour {
 
     void boom()
     {
-        GameObject boom = (GameObject)Instantiate(explosion, transform.position, Quaternion.Euler(0f, 0f, Random.Range(0, 360)));
+        Instantiate(explosion, transform.position, Quaternion.Euler(0f, 0f, Random.Range(0, 360)));
         music.Play();
 
         AudioManager.instance.playSound(5);

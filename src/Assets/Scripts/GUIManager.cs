@@ -139,8 +139,7 @@ public class GUIManager : MonoBehaviour {
 		AudioManager.instance.playSound (notifySFX);
 		GameObject _tutorial = GameObject.Instantiate (trySmashyWindow);
 		TutorialWindow tutWin = _tutorial.GetComponent<TutorialWindow> ();
-		int rand = pickRandomTrialSmashy ();
-		tutWin.BuildTrySmashy (rand);
+		tutWin.BuildTrySmashy (pickRandomTrialSmashy ());
 	}
 
 	int pickRandomTrialSmashy() {
@@ -271,8 +270,7 @@ public class GUIManager : MonoBehaviour {
 
 	public void addCoin() {
 		GameManager.addCoin();
-		int coins = GameManager.coins;
-		coin.text = "" + coins;
+		coin.text = "" + GameManager.coins;
 		coinAnim.Play ();
 	}
 
@@ -282,15 +280,13 @@ public class GUIManager : MonoBehaviour {
 		} else {
 			GameManager.addCoin (coins);
 		}
-		int newC = GameManager.coins;
-		coin.text = "" + newC;
+		coin.text = "" + GameManager.coins;
 		coinAnim.Play ();
 	}
 
 	public void subtractCoin(int coins) {
 		GameManager.subtractCoin(coins);
-		int newC = GameManager.coins;
-		coin.text = "" + newC;
+		coin.text = "" + GameManager.coins;
 		coinAnim.Play ();
 	}
 

@@ -37,9 +37,7 @@ public class BrickStone : MonoBehaviour, IBrick {
 
     void OnCollisionEnter2D(Collision2D other) {
 
-        GameObject obj = other.gameObject;
-
-        if (obj.CompareTag("death")) {
+        if (other.gameObject.CompareTag("death")) {
             AudioManager.instance.playSound(1);
             ParticleManager.instance.breakBrick(transform.position, 1);
             Shake.instance.shake(0.5f, 1);

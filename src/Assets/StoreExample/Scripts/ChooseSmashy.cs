@@ -210,9 +210,7 @@ public class ChooseSmashy : MonoBehaviour {
                 Touch touch = Input.GetTouch(0);
                 if (touch.phase == TouchPhase.Moved)
                 {
-                    Touch touch1 = Input.GetTouch(0);
-                    Vector2 touchDeltaPosition = touch1.deltaPosition;
-                    float input = touchDeltaPosition.x;
+                    float input = touch.deltaPosition.x;
                     sliderrigid.AddForce(new Vector2(input * Time.deltaTime * 50f, 0));
                     sliderrigid.drag = friction;
                 }
