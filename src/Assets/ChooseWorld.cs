@@ -230,7 +230,7 @@ public class ChooseWorld : MonoBehaviour {
         }
 
 		float min = 10000;
-		Transform temp = centerObject.transform;
+		Transform closest = centerObject.transform;
 
 		int j = 0;
 		int k = 0;
@@ -240,20 +240,20 @@ public class ChooseWorld : MonoBehaviour {
 				float f = Mathf.Abs(planet.position.x);
 				if(planet.position.x < min) {
 					min = f;
-					temp = planet;
+					closest = planet;
 					k = j;
 				}
 				j++;
 			}
 		}
-		if(!temp.Equals(centerObject.transform))
+		if(!closest.Equals(centerObject.transform))
 		{
             if (AudioManager.instance != null)
             {
                 AudioManager.instance.playSound(2);
 
     		}
-			changeCenterObject(temp.gameObject, k);
+			changeCenterObject(closest.gameObject, k);
 		}
 		
 		if(centerObject != null && GameManager.unlockedworlds[GameManager.currentworld]) {

@@ -120,18 +120,18 @@ public class PachinkoManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        Vector3 mouseu =  Input.mousePosition;
-        mouseu.z = 17.08f; //The distance between the camera and object
-        mouseu = Camera.main.ScreenToWorldPoint(mouseu);
-        mouseu = new Vector3(Mathf.Max(mouseu.x, -2.8f), Mathf.Max(mouseu.y, dottedline.position.y + .3f), mouseu.z);
-        mouseu = new Vector3(Mathf.Min(mouseu.x, 2.8f), Mathf.Min(mouseu.y, 4.3f), mouseu.z);
+        Vector3 mouse =  Input.mousePosition;
+        mouse.z = 17.08f; //The distance between the camera and object
+        mouse = Camera.main.ScreenToWorldPoint(mouse);
+        mouse = new Vector3(Mathf.Max(mouse.x, -2.8f), Mathf.Max(mouse.y, dottedline.position.y + .3f), mouse.z);
+        mouse = new Vector3(Mathf.Min(mouse.x, 2.8f), Mathf.Min(mouse.y, 4.3f), mouse.z);
         if (active)
         {
             if (Input.GetMouseButtonDown(0) && !GUIManager.smashymenu)
             {
-                if (mouseu.y > dottedline.position.y + .3f && mouseu.y < 4.3f && GameManager.coins >= coinsNeeded && !got_the_smashy)
+                if (mouse.y > dottedline.position.y + .3f && mouse.y < 4.3f && GameManager.coins >= coinsNeeded && !got_the_smashy)
                 {
-                    spawnBall(mouseu);
+                    spawnBall(mouse);
                     myBall.GetComponent<Rigidbody2D>().isKinematic = true;
                     return;
                 }
@@ -144,7 +144,7 @@ public class PachinkoManager : MonoBehaviour {
                 
                 if (Input.GetMouseButton(0))
                 {
-                    myBall.transform.position = mouseu;
+                    myBall.transform.position = mouse;
 
                 }
                 else if (Input.GetMouseButtonUp(0))
@@ -184,10 +184,10 @@ public class PachinkoManager : MonoBehaviour {
 
         if (s.Equals("Smashy"))
         {
-            string a = "PachinkoWin" + GameManager.howManySmashiesUnlocked();
+            string eventName = "PachinkoWin" + GameManager.howManySmashiesUnlocked();
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("Coins it took", GameManager.coinsSpentOnPachinko);
-            Analytics.CustomEvent(a, eventParams);
+            Analytics.CustomEvent(eventName, eventParams);
             AudioManager.instance.playSound(smashyCries[smashyChoice]);
             GameManager.unlockedsmashies[smashyChoice] = true;
             flavor.text = "You unlocked " + GameManager.smashies[smashyChoice] + "!!!";

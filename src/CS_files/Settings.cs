@@ -77,7 +77,7 @@ public class Settings : MonoBehaviour
         
         bool[] stack = new bool[5];
         int offset = 0;
-        int q = 0;
+        int row = 0;
         foreach (Cheevo c in Achievements.achievements.Values)
         {
             int i = c.index;
@@ -90,7 +90,7 @@ public class Settings : MonoBehaviour
                 {
                     GameObject a = Instantiate(achievementNode);
                     a.transform.parent = slider;
-                    a.transform.localPosition = new Vector3(0, -distanceBetween * q + 2.5f + offset * distanceBetween, -3);
+                    a.transform.localPosition = new Vector3(0, -distanceBetween * row + 2.5f + offset * distanceBetween, -3);
                     if (progress == -1)
                     {
                         a.GetComponent<AchievementNode>().SpawnComplete(i);
@@ -100,7 +100,7 @@ public class Settings : MonoBehaviour
                         a.GetComponent<AchievementNode>().Spawn(i);
                         stack[group] = true;
                     }
-                    q++;
+                    row++;
                 }
 
             }

@@ -28,12 +28,12 @@ public class Fade : MonoBehaviour {
 	}
 
 	public void fadeToBlack(){
-		StartCoroutine(fadeO(black));
+		StartCoroutine(fadeOut(black));
 		isYellow = false;
 	}
 
 	public void fadeToYellow(){
-		StartCoroutine(fadeO(yellow));
+		StartCoroutine(fadeOut(yellow));
 		isYellow = true;
 	}
 
@@ -42,9 +42,9 @@ public class Fade : MonoBehaviour {
 			skip = false;
 			renderer.color = new Color(black.r,black.g, black.b, 0);
 		} else if(isYellow){
-			StartCoroutine(fadeI(yellow));
+			StartCoroutine(fadeIn(yellow));
 		} else {
-			StartCoroutine(fadeI(black));
+			StartCoroutine(fadeIn(black));
 		}
 	}
 
@@ -53,11 +53,11 @@ public class Fade : MonoBehaviour {
 			skip = false;
 			renderer.color = new Color(yellow.r,yellow.g, yellow.b, 0);
 		} else {
-			StartCoroutine(fadeI(yellow));
+			StartCoroutine(fadeIn(yellow));
 		}
 	}
 
-	IEnumerator fadeO(Color c){
+	IEnumerator fadeOut(Color c){
 		float x =0;
 		while(x < 1){
 			x += Time.deltaTime*3;
@@ -67,7 +67,7 @@ public class Fade : MonoBehaviour {
 		renderer.color = new Color(c.r, c.g, c.b, 1);
 	}
 
-	IEnumerator fadeI(Color c){
+	IEnumerator fadeIn(Color c){
 		float x =0;
 		while(x < 1){
 			x += Time.deltaTime*3;

@@ -182,17 +182,17 @@ public class GUIManager : MonoBehaviour {
 	}
 
 	public void spawnPoints(Vector3 pos, int score) {
-		GameObject blood;
+		GameObject popup;
 		if (pointQueue.Count > 0 && !pointQueue.Peek().transform.GetChild(0).gameObject.activeSelf) {
-			blood = pointQueue.Dequeue ();
-			blood.transform.position = pos + new Vector3 (0, 0, -1);
-			blood.GetComponent<Animation> ().Play ();
+			popup = pointQueue.Dequeue ();
+			popup.transform.position = pos + new Vector3 (0, 0, -1);
+			popup.GetComponent<Animation> ().Play ();
 		} else {
-			blood = GameObject.Instantiate (points, pos + new Vector3 (0, 0, -1), Quaternion.identity) as GameObject;
-			blood.transform.SetParent (transform);
+			popup = GameObject.Instantiate (points, pos + new Vector3 (0, 0, -1), Quaternion.identity) as GameObject;
+			popup.transform.SetParent (transform);
 		}
 
-		Text text = blood.transform.GetChild (0).GetComponent<Text> ();
+		Text text = popup.transform.GetChild (0).GetComponent<Text> ();
 		if (score == 300) {
 			text.color = GameplayManager.instance.multiplierColor;
 		} else {
@@ -200,7 +200,7 @@ public class GUIManager : MonoBehaviour {
 		}
 		text.text = ""+ score;
 		text.fontSize = 14+score/12;
-		pointQueue.Enqueue (blood);
+		pointQueue.Enqueue (popup);
 			
 	}
 
@@ -243,10 +243,10 @@ public class GUIManager : MonoBehaviour {
 			chooseSmashyButton.GetComponent<Animator> ().SetTrigger ("stop");
 			Instantiate (chooseSmashy);
 			GUIManager.smashymenu = true;
-			GameObject[] badGuys = GameObject.FindGameObjectsWithTag ("circle");
-			for (int i = 0; i < badGuys.Length; i++) {
-				if (badGuys [i].GetComponent<CactusBrick> () == null) {
-					Destroy (badGuys [i]);
+			GameObject[] balls = GameObject.FindGameObjectsWithTag ("circle");
+			for (int i = 0; i < balls.Length; i++) {
+				if (balls [i].GetComponent<CactusBrick> () == null) {
+					Destroy (balls [i]);
 				}
 			}
 			fadeOut ();

@@ -5,7 +5,7 @@ public class Timer : MonoBehaviour {
 	public Transform line;
 	public Transform lineend;
 	public float speed;
-	private bool[] bools = new bool[3];
+	private bool[] passed = new bool[3];
 	public Transform[] children;
 	
 	// Update is called once per frame
@@ -15,7 +15,7 @@ public class Timer : MonoBehaviour {
 			for (int i = 0; i < 3; i++) {
 				if (children[i].position.x > lineend.position.x) {
 					children[i].GetComponent<SpriteRenderer>().color = new Color(0.4f,0.4f,0.4f);
-					bools[i] = true;
+					passed[i] = true;
 				}
 			}	
 		}
@@ -26,14 +26,14 @@ public class Timer : MonoBehaviour {
 		for (int i = 0; i < 3; i++) {
 			if (children[i].position.x <= lineend.position.x) {
 				children[i].GetComponent<SpriteRenderer>().color = new Color(1f,1f,0f);
-				bools[i] = false;
+				passed[i] = false;
 			}
 		}
 	}
 	
 	public void CheckEnd () {
 		for (int i = 0; i < 3; i++) {
-			if (bools[i] == true) {
+			if (passed[i] == true) {
 				LevelManager.instance.stars--;
 			}
 		}

@@ -67,20 +67,20 @@ public class BrickLayer : MonoBehaviour {
             for (int j = 0; j < columns; j++) {
                 if (fencepost && (rows % 2) == (j % 2) && (rows % 2) == 1) {
                     Vector3 brickPos = transform.position + new Vector3( -1 * rowMargin + offset * (j % 2), j * columnMargin, 0) - new Vector3(rows * rowMargin / 2, columns * columnMargin / 2, 0);
-                    Vector3 shade = new Vector3(scale, scale, scale);
-                    Gizmos.DrawWireMesh(gizmoMesh.sharedMesh, brickPos * scale / 0.7f, Quaternion.identity, shade);
+                    Vector3 size = new Vector3(scale, scale, scale);
+                    Gizmos.DrawWireMesh(gizmoMesh.sharedMesh, brickPos * scale / 0.7f, Quaternion.identity, size);
                 }
 
                 for (int i = 0; i < rows; i++) {
                     Vector3 brickPos = transform.position + new Vector3(i * rowMargin + offset * (j % 2), j * columnMargin, 0) - new Vector3(rows * rowMargin / 2, columns * columnMargin / 2, 0);
-                    Vector3 shade = new Vector3(scale, scale, scale);
-                    Gizmos.DrawWireMesh(gizmoMesh.sharedMesh, brickPos * scale / 0.7f, Quaternion.identity, shade);
+                    Vector3 size = new Vector3(scale, scale, scale);
+                    Gizmos.DrawWireMesh(gizmoMesh.sharedMesh, brickPos * scale / 0.7f, Quaternion.identity, size);
                 }
 
                 if (fencepost && (rows % 2) == (j % 2) && (rows % 2) == 0) {
                     Vector3 brickPos = transform.position + new Vector3(rows * rowMargin + offset * (j % 2), j * columnMargin, 0) - new Vector3(rows * rowMargin / 2, columns * columnMargin / 2, 0); ;
-                    Vector3 shade = new Vector3(scale, scale, scale);
-                    Gizmos.DrawWireMesh(gizmoMesh.sharedMesh, brickPos * scale / 0.7f, Quaternion.identity, shade);
+                    Vector3 size = new Vector3(scale, scale, scale);
+                    Gizmos.DrawWireMesh(gizmoMesh.sharedMesh, brickPos * scale / 0.7f, Quaternion.identity, size);
                 }
             }
         }

@@ -15,8 +15,8 @@ public class GoldBrick : MonoBehaviour, IBrick {
     /// <param name="special">The ball's rank in smashiness.</param>
     public void Collide(Ball b, int special) {
         if (me.dead) return;
-        int num = Random.Range(1, 4);
-        for (int i = 0; i < num; i++) {
+        int coins = Random.Range(1, 4);
+        for (int i = 0; i < coins; i++) {
             GameplayManager.instance.spawnCoin(transform.position + new Vector3(0, 0, 0.1f));
         }
         AudioManager.instance.playSound(1);

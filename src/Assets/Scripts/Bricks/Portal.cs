@@ -55,36 +55,36 @@ public class Portal : MonoBehaviour {
 
             AudioManager.instance.playSound(portalbloop);
 
-            Rigidbody2D go = other.GetComponent<Rigidbody2D>();
-            Transform transGo = other.transform;
+            Rigidbody2D rigid = other.GetComponent<Rigidbody2D>();
+            Transform target = other.transform;
 
-            if (go == null || GameManager.currentSmashy == GameManager.SmashyMonsterNames.SmashyFairy) {
-                transGo = other.transform.root;
+            if (rigid == null || GameManager.currentSmashy == GameManager.SmashyMonsterNames.SmashyFairy) {
+                target = other.transform.root;
                 if (GameManager.currentSmashy != GameManager.SmashyMonsterNames.SmashyFairy) {
-                    go = other.transform.root.GetComponent<Rigidbody2D>();
+                    rigid = other.transform.root.GetComponent<Rigidbody2D>();
                 }
             }
 
-            Vector2 velocity = go.velocity;
+            Vector2 velocity = rigid.velocity;
 
             a.Play();
-            StartCoroutine(bloop(transGo, velocity));
+            StartCoroutine(bloop(target, velocity));
         }
     }
 
-    IEnumerator bloop(Transform go, Vector2 velocity) {
+    IEnumerator bloop(Transform target, Vector2 velocity) {
         disable();
         otherend.disable();
         otherend.a.Play();
         AudioManager.instance.playSound(portalbloop);
 
-        go.position += otherend.transform.position + new Vector3(0, 0.45f, 0) - transform.position;
-        go.position = new Vector3(go.position.x, go.position.y, 0);
+        target.position += otherend.transform.position + new Vector3(0, 0.45f, 0) - transform.position;
+        target.position = new Vector3(target.position.x, target.position.y, 0);
         
         if (limitMovement) {
-            go.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
+            target.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
         }
-        Animator[] anims = go.GetComponentsInChildren<Animator>();
+        Animator[] anims = target.GetComponentsInChildren<Animator>();
         for (int i = 0; i < anims.Length; i++) {
             anims[i].SetTrigger("jump");
         }

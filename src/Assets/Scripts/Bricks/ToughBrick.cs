@@ -5,13 +5,13 @@ public class ToughBrick : MonoBehaviour, IBrick {
     public DestroyBrick outline;
     public DestroyBrick self;
     private bool tough = true;
-    private bool foo = true;
+    private bool outlineIntact = true;
 
     public void Collide(Ball ball, int special) {
         if (special <= 1) {
             if (tough) {
-                if (foo) {
-                    foo = false;
+                if (outlineIntact) {
+                    outlineIntact = false;
                     outline.brick = this;
                     
                     Invoke("soften", 0.1f);

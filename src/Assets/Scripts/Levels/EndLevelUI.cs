@@ -618,32 +618,32 @@ public class EndLevelUI : MonoBehaviour {
 	{
 		if(GameManager.currentlevel[world] == 29)
 		{
-			string ane = "BeatWorld" + world;
+			string worldEvent = "BeatWorld" + world;
 			Dictionary<string,object> inputs = new Dictionary<string,object>();
 			inputs.Add("Smashies", GameManager.totalSmashies());
 			inputs.Add("WatchedAdsPct", GameManager.adPressedPct(world));
 			inputs.Add("Stars", GameManager.totalStars());
 			inputs.Add("Coins",GameManager.coins);
 			inputs.Add("AchievementsUnlocked",GameManager.coins);
-			Analytics.CustomEvent(ane,inputs);
+			Analytics.CustomEvent(worldEvent,inputs);
 		}
 
-		string try1stat = "" + tries + " tries";
+		string triesStat = "" + tries + " tries";
 		if(tries > 3)
-			try1stat = "4+ tries";
+			triesStat = "4+ tries";
 
-		string leveltwo = "" + (GameManager.currentlevel[GameManager.currentworld] + 1);
+		string paddedLevel = "" + (GameManager.currentlevel[GameManager.currentworld] + 1);
 		if(GameManager.currentlevel[GameManager.currentworld] + 1 < 10)
-			leveltwo = "0" + leveltwo;
+			paddedLevel = "0" + paddedLevel;
 
-		string anv = "BeatLevel";
+		string levelEvent = "BeatLevel";
 		Dictionary<string,object> inp = new Dictionary<string,object>();
-		inp.Add("Tries" , try1stat);
-		inp.Add("Level" , "Lv " + (GameManager.currentworld + 1) + "_" + leveltwo);
+		inp.Add("Tries" , triesStat);
+		inp.Add("Level" , "Lv " + (GameManager.currentworld + 1) + "_" + paddedLevel);
 		inp.Add("Stars" , "" + starcount + " stars");
 		inp.Add("Smashy" , "" + GameManager.smashies[GameManager.currentSmashy]);
 		inp.Add("FirstTime" , firsttime);
-		Analytics.CustomEvent(anv,inp);
+		Analytics.CustomEvent(levelEvent,inp);
 	}
 
 	void addScore(int spark)
@@ -707,20 +707,20 @@ public class EndLevelUI : MonoBehaviour {
 			GameManager.last_ad += 1;
 			if(showed_the_ad) {
 				if(watched_the_ad) {
-					string ane = "AdWatchedWin";
+					string eventName = "AdWatchedWin";
 					Dictionary<string,object> inp = new Dictionary<string,object>();
 					inp.Add("Current Coins" , GameManager.coins);
 					inp.Add("LEVELSSINCELASTADWATCH" , GameManager.levelsSinceAd());
 					inp.Add("Current Smashies" , GameManager.howManySmashiesUnlocked());
-					Analytics.CustomEvent(ane,inp);
+					Analytics.CustomEvent(eventName,inp);
 					GameManager.last_ad = 0;
 				} else {
-					string ane = "AdPassedWin";
+					string eventName = "AdPassedWin";
 					Dictionary<string,object> inp = new Dictionary<string,object>();
 					inp.Add("Current Coins" , GameManager.coins);
 					inp.Add("LEVELSSINCELASTADWATCH" , GameManager.levelsSinceAd());
 					inp.Add("Current Smashies" , GameManager.howManySmashiesUnlocked());
-					Analytics.CustomEvent(ane,inp);
+					Analytics.CustomEvent(eventName,inp);
 				}
 			}
 			showed_the_ad = false;
@@ -808,10 +808,10 @@ public class EndLevelUI : MonoBehaviour {
 			GameManager.smashyhearts[GameManager.currentSmashy] = GameManager.smashyMAXhearts[GameManager.currentSmashy];
 			GameManager.Save();
 			banners[BarType.Heart].GetComponent<Animator>().SetTrigger("cheevo");
-			string ane = GameManager.smashyMAXhearts[GameManager.currentSmashy] + "HeartsUnlocked";
+			string eventName = GameManager.smashyMAXhearts[GameManager.currentSmashy] + "HeartsUnlocked";
 			Dictionary<string,object> input = new Dictionary<string,object>();
 			input.Add("Smashy", GameManager.smashies[GameManager.currentSmashy]);
-			Analytics.CustomEvent(ane,input);
+			Analytics.CustomEvent(eventName,input);
 			loveParticle.startSize = 1f;
 			loveParticle.Emit(10);
 			loveParticle.Play();

@@ -248,15 +248,15 @@ public class ChooseSmashy : MonoBehaviour {
 		if(centerObject != null)
 		{
 			closestGameObject = centerObject.transform;
-			int counter = 0, i2 = 0;
+			int counter = 0, closestIndex = 0;
 			foreach(Transform child in slider) 
 			{
-				float db = Mathf.Abs(child.position.x);
+				float childDistance = Mathf.Abs(child.position.x);
 								if(child.position.x < distance)
 								{
-										distance = db;
+										distance = childDistance;
 										closestGameObject = child;
-										i2 = counter; //THIS SHOULD BE FOR WHAT PIC YOU ARE ON
+										closestIndex = counter; //THIS SHOULD BE FOR WHAT PIC YOU ARE ON
 								}
 				
 								counter++;
@@ -264,7 +264,7 @@ public class ChooseSmashy : MonoBehaviour {
 
 			if(centerObject != null && closestGameObject.Equals(centerObject.transform) == false)
 			{
-                changeCenterObject(closestGameObject.gameObject, i2);
+                changeCenterObject(closestGameObject.gameObject, closestIndex);
 			}
 		} 
         else reset();

@@ -11,25 +11,25 @@ public class EgyptianScale : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		float x1 = 0;
-		float y1 = 0;
+		float dy1 = 0;
+		float dy2 = 0;
 
 		if(side1.transform.childCount > side2.transform.childCount){
 			if(side1.transform.position.y - transform.position.y <= area.y/2){
-				x1 = 0 + speed*(Time.deltaTime != 0 ? 1 : 0);
-				y1 = 0 - speed*(Time.deltaTime != 0 ? 1 : 0);
+				dy1 = 0 + speed*(Time.deltaTime != 0 ? 1 : 0);
+				dy2 = 0 - speed*(Time.deltaTime != 0 ? 1 : 0);
 			}
 		}
 
 		else if(side1.transform.childCount < side2.transform.childCount){
 			if(side1.transform.position.y - transform.position.y >= -area.y/2){
-				x1 = 0 - speed*(Time.deltaTime != 0 ? 1 : 0);
-				y1 = 0 + speed*(Time.deltaTime != 0 ? 1 : 0);
+				dy1 = 0 - speed*(Time.deltaTime != 0 ? 1 : 0);
+				dy2 = 0 + speed*(Time.deltaTime != 0 ? 1 : 0);
 			}
 		}
 
-		side1.transform.position = new Vector3(side1.transform.position.x, side1.transform.position.y+x1, side1.transform.position.z);
-		side2.transform.position = new Vector3(side2.transform.position.x, side2.transform.position.y+y1, side2.transform.position.z);
+		side1.transform.position = new Vector3(side1.transform.position.x, side1.transform.position.y+dy1, side1.transform.position.z);
+		side2.transform.position = new Vector3(side2.transform.position.x, side2.transform.position.y+dy2, side2.transform.position.z);
 
 		top.transform.rotation = Quaternion.Euler(0,0, (side2.transform.position.y-side1.transform.position.y)*7);
 	}
