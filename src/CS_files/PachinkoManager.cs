@@ -24,7 +24,7 @@ public class PachinkoManager : MonoBehaviour {
 
     public GameObject pocket;
 
-    static int coinsNeeded = 75;
+    static int coinsNeeded = EndLevelUI.PACHINKO_MONEY;
 
     public float[] velocity;
 

@@ -4,7 +4,7 @@ public class LevelManager : MonoBehaviour {
 
 	public static LevelManager instance;
 	public static bool RELAY_MODE;
-	public static bool[] RELAY_DEAD = new bool[13];
+	public static bool[] RELAY_DEAD = new bool[GameManager.smashies.Length];
 
 	public int world, level;
 	public int trampolines = 5;

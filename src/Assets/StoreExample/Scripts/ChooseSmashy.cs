@@ -780,7 +780,7 @@ public class ChooseSmashy : MonoBehaviour {
     				{"Dead Smashies", dead},
     			});
 
-            GUIManager.instance.addCoin(-25);
+            GUIManager.instance.addCoin(-REVIVE_COINS);
             AudioManager.instance.playSound(12);
 
             for (int i = 0; i < hearts.Length; i++)
