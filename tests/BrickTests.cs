@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 6: brick kinds (levels 1-5..1-18 hold a row of each, 1-30 all of them) and the gadgets of levels 1-19..1-28.
+// Brick kinds (levels 1-5..1-18 hold a row of each, 1-30 all of them) and the gadgets of levels 1-19..1-28.
 public class BrickTests : LevelTest {
 	[Fact]
 	public void EachKindAnswersAPlainHitByItsOwnRule() {

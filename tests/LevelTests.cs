@@ -22,7 +22,7 @@ public abstract class LevelTest : GameTest {
 	protected static bool Penetrating() { return Bricks().All(b => b.GetComponent<Collider2D>().isTrigger); }
 }
 
-// Job 5 (play a level), the multiplier and ace, winning and losing; job 7 (abilities); job 14 (the boss).
+// Playing a level, the multiplier and ace, winning and losing; the smashies' abilities; the boss.
 public class LevelTests : LevelTest {
 	[Fact]
 	public void PlayingALevelScoresBricksAndWins() {

@@ -21,7 +21,6 @@ public class MenuTests : GameTest {
 		Host.Run(4);
 	}
 
-	// Job 1
 	[Fact]
 	public void TitleAppliesTheSavedSettingsAndGoesToTheWorlds() {
 		GameManager.settings = new[] { true, false, true, false };
@@ -43,7 +42,6 @@ public class MenuTests : GameTest {
 		Assert.Equal(new[] { "title", "worlds" }, Host.loaded);
 	}
 
-	// Job 2
 	[Fact]
 	public void WorldSelectOpensBeatenWorldsSwipesAndEnters() {
 		Beat(0, 30);
@@ -59,7 +57,7 @@ public class MenuTests : GameTest {
 		Assert.Equal("menu", Host.scene);
 	}
 
-	// Job 2: the level select behind Enter
+	// The level select behind Enter
 	[Fact]
 	public void EnterLeadsToTheLevelSelectWhereOnlyOpenLevelsLoad() {
 		Load("worlds", 1);
@@ -73,7 +71,6 @@ public class MenuTests : GameTest {
 		Assert.Equal(new[] { "worlds", "menu", "Level_1_1" }, Host.loaded);
 	}
 
-	// Job 3
 	[Fact]
 	public void SettingsTogglesChangeTheGameAndAreSavedOnClose() {
 		Settings s = Panel();
@@ -93,7 +90,6 @@ public class MenuTests : GameTest {
 		Assert.Equal(new[] { true, false, false, false }, GameManager.settings);
 	}
 
-	// Job 4
 	[Fact]
 	public void AchievementsListOneOpenPerGroupAndCompletedOnes() {
 		GameManager.achievements[1] = -1;
@@ -115,7 +111,6 @@ public class MenuTests : GameTest {
 		Assert.Equal(15, Object.FindObjectsOfType<AchievementNode>().Length);
 	}
 
-	// Job 15
 	[Fact]
 	public void CutsceneTypesLightsUpAndGoesToTheBoss() {
 		GameManager.tutorials[7] = true;
@@ -133,7 +128,6 @@ public class MenuTests : GameTest {
 		Assert.Equal("level_3_31", Host.scene);
 	}
 
-	// Job 16
 	[Fact]
 	public void CreditsRollAndGoBackToTheWorlds() {
 		Load("credits", 3);
@@ -145,7 +139,6 @@ public class MenuTests : GameTest {
 		Assert.Equal(7, GameManager.coins);
 	}
 
-	// Job 17
 	[Fact]
 	public void SaveSurvivesARestart() {
 		GameManager.coins = 321;
@@ -170,7 +163,7 @@ public class MenuTests : GameTest {
 		Assert.Equal(new System.DateTime(2020, 1, 2, 3, 4, 5), GameManager.revive_timer);
 	}
 
-	// The rules under the jobs.
+	// The rules that the menus above rest on.
 	[Fact]
 	public void AWorldOpensOnlyWithItsStarsAndThePreviousWorldBeaten() {
 		Beat(0, 30);
