@@ -139,7 +139,8 @@ public class GUIManager : MonoBehaviour {
 		AudioManager.instance.playSound (notifySFX);
 		GameObject _tutorial = GameObject.Instantiate (trySmashyWindow);
 		TutorialWindow tutWin = _tutorial.GetComponent<TutorialWindow> ();
-		tutWin.BuildTrySmashy (pickRandomTrialSmashy ());
+		int rand = pickRandomTrialSmashy ();
+		tutWin.BuildTrySmashy (rand);
 	}
 
 	int pickRandomTrialSmashy() {

@@ -80,7 +80,7 @@ public class ChooseSmashy : MonoBehaviour {
         StoreEvents.OnMarketPurchase = null;
         StoreEvents.OnMarketPurchase += onMarketPurchase;
 
-		if (GameManager.revive_timer.Equals(Convert.ToDateTime(null)) == false && DateTime.Compare(GameManager.revive_timer, DateTime.UtcNow) < 0){
+		if (Convert.ToDateTime(GameManager.revive_timer).Equals(Convert.ToDateTime(null)) == false && DateTime.Compare(GameManager.revive_timer, DateTime.UtcNow) < 0){
             print("revive!");
             GameManager.revive_timer = Convert.ToDateTime(null);
 			GameManager.refreshAllHearts();
